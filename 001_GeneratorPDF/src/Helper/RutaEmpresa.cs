@@ -14,7 +14,7 @@ namespace GeneratorPDF.Helper
         public string BarCode { get; set; }
         public string Diccionario { get; set; }
         public string LOGEmpresa { get; set; }
-        public string footer_UPS { get; set; }
+        public string footer_DALSALOR { get; set; }
 
         public RutaEmpresa(string ruc, string numcpe, string plantilla)
         {
@@ -40,7 +40,7 @@ namespace GeneratorPDF.Helper
             LogoEmpresa = uRaiz + ruc + @"\DOCUMENTO_CE\LOGO\" + ruc+ ".bmp";
             LOGEmpresa = uRaiz + ruc + @"\LOG\TEMP\";
 
-            footer_UPS = uRaiz + ruc + @"\DOCUMENTO_CE\LOGO\";
+            footer_DALSALOR = uRaiz + ruc + @"\DOCUMENTO_CE\LOGO\";
         }
     }
 }

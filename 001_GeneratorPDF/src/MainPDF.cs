@@ -5,7 +5,7 @@
  * outcome. GenerarPdfXSLT_A4 reads "<numcpe>_or.xml", writes "<numcpe>.html", runs the converter
  * with the HTML and PDF paths as arguments, and then deletes both input files.
  */
-using ClassLibraryTools.Utils;
+using PDF.Preview.Helpers;
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -100,7 +100,7 @@ namespace PDF.Preview.PDF_XSLT
                     else
                     {
                         txtLog(numcpe + "_Se creó documento PDF Ticket " + numcpe);
-                        return PathEmpresa.PathPDF + numcpe + "_T.pdf";
+                        return PathEmpresa.PathPDF + numcpe + (dataSplit[0] == "20604536261" ? ".pdf" : "_T.pdf");
                     }
                 }
                 else 
@@ -139,6 +139,7 @@ namespace PDF.Preview.PDF_XSLT
             {
                 string[] dataSplit = numcpe.Split('-');
 
+                string carpetaPDF = PathEmpresa.PathPDF;
                 PathEmpresa.PathPDF = PathEmpresa.PathPDF + numcpe + ".pdf";
                 string pdfName = PathEmpresa.PathPDF;
                 contadorUPS = 0;
@@ -174,6 +175,7 @@ namespace PDF.Preview.PDF_XSLT
                     }
                     contadorUPS++;
                 }
+                PathEmpresa.PathPDF = carpetaPDF;
             }
             catch (Exception ex)
             {

@@ -99,7 +99,7 @@ namespace Microsoft.Reporting.WebForms
                     foreach (var property in row.GetType().GetProperties())
                     {
                         object value = property.GetValue(row);
-                        lines.Add("  " + property.Name + ": " + (value is byte[] bytes ? bytes.Length.ToString() : Convert.ToString(value, CultureInfo.CurrentCulture)));
+                        lines.Add(property.Name + ": " + (value is byte[] bytes ? bytes.Length.ToString() : Convert.ToString(value, CultureInfo.CurrentCulture)));
                     }
                 }
             }

@@ -76,6 +76,7 @@ namespace PDF.Tests
         public void Ruc20422096605GetsFourPdfsWithTheirFooters()
         {
             const string ruc = "20422096605";
+            Work.Company(ruc);
             string numcpe = ruc + "-01-F001-00000401";
 
             string base64 = new MainPreviewPDF().Main(Work.Receipt(numcpe, "<EXTRAS><EXTRA><ExID>20</ExID><ExDato>upsimagen</ExDato></EXTRA></EXTRAS>"), numcpe, "Fact_A4");

@@ -1,32 +1,13 @@
 /*
- * Maps one detail line of a credit or debit note for XmlSerializer; Util parses the amounts itself.
+ * One detail line of a credit or debit note: the fields of an Invoice line, under a type of its
+ * own that Util names. Its XML type name differs so that XmlSerializer can hold both types.
  */
 using System.Xml.Serialization;
 
 namespace GeneratorPDF.Models.Note
 {
-    [XmlRoot(ElementName = "LINEA")]
-    public class LINEA
+    [XmlType(TypeName = "NoteLINEA")]
+    public class LINEA : Models.LINEA
     {
-        [XmlElement(ElementName = "LnDescrip")]
-        public string LnDescrip { get; set; }
-        [XmlElement(ElementName = "LnNroOrden")]
-        public string LnNroOrden { get; set; }
-        [XmlElement(ElementName = "LnCodProd")]
-        public string LnCodProd { get; set; }
-        [XmlElement(ElementName = "LnCantidad")]
-        public string LnCantidad { get; set; }
-        [XmlElement(ElementName = "LnValUnit")]
-        public string LnValUnit { get; set; }
-        [XmlElement(ElementName = "LnUndMed")]
-        public string LnUndMed { get; set; }
-        [XmlElement(ElementName = "LnMntPrcVta")]
-        public string LnMntPrcVta { get; set; }
-        [XmlElement(ElementName = "LnValVta")]
-        public string LnValVta { get; set; }
-        [XmlElement(ElementName = "LnMntIGV")]
-        public string LnMntIGV { get; set; }
-        [XmlElement(ElementName = "LnDescMnto")]
-        public string LnDescMnto { get; set; }
     }
 }

@@ -65,9 +65,10 @@ PATHS(int, renameat2, (int fromdir, const char *from, int todir, const char *to,
 PATHS(int, link, (const char *from, const char *to), (from, to))
 PATHS(int, symlink, (const char *from, const char *to), (from, to))
 
-/* open takes its mode only with O_CREAT or O_TMPFILE; it is passed on either way. */
+/* open takes its mode only with O_CREAT or O_TMPFILE. */
 #define OPEN(name, params, args) \
-    int name params { char b[PATH_MAX]; va_list list; va_start(list, flags); mode_t mode = va_arg(list, int); va_end(list); \
+    int name params { char b[PATH_MAX]; mode_t mode = 0; \
+        if ((flags & O_CREAT) || (flags & O_TMPFILE) == O_TMPFILE) { va_list list; va_start(list, flags); mode = va_arg(list, int); va_end(list); } \
         NEXT(name); path = slashes(path, b); return next args; }
 OPEN(open, (const char *path, int flags, ...), (path, flags, mode))
 OPEN(open64, (const char *path, int flags, ...), (path, flags, mode))

@@ -162,6 +162,7 @@ namespace Microsoft.Reporting.WebForms
                 pages.Add(content.Append("ET").ToString());
             }
 
+            // One byte a character, so string lengths are the byte offsets.
             Encoding winAnsi = Encoding.GetEncoding("ISO-8859-1");
             var objects = new List<string>
             {
@@ -172,17 +173,17 @@ namespace Microsoft.Reporting.WebForms
             for (int i = 0; i < pages.Count; i++)
             {
                 objects.Add(string.Format(CultureInfo.InvariantCulture, "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 {0:0.##} {1:0.##}] /Resources << /Font << /F1 3 0 R >> >> /Contents {2} 0 R >>", width, height, 5 + 2 * i));
-                objects.Add("<< /Length " + winAnsi.GetByteCount(pages[i]) + " >>\nstream\n" + pages[i] + "\nendstream");
+                objects.Add("<< /Length " + pages[i].Length + " >>\nstream\n" + pages[i] + "\nendstream");
             }
 
             var pdf = new StringBuilder("%PDF-1.4\n");
             var offsets = new List<int>();
             foreach (string body in objects)
             {
-                offsets.Add(winAnsi.GetByteCount(pdf.ToString()));
+                offsets.Add(pdf.Length);
                 pdf.Append(offsets.Count).Append(" 0 obj\n").Append(body).Append("\nendobj\n");
             }
-            int xref = winAnsi.GetByteCount(pdf.ToString());
+            int xref = pdf.Length;
             pdf.Append("xref\n0 ").Append(objects.Count + 1).Append("\n0000000000 65535 f \n");
             foreach (int offset in offsets)
             {

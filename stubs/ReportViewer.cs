@@ -20,10 +20,16 @@ namespace Microsoft.Reporting.WebForms
 {
     public enum ProcessingMode { Local, Remote }
 
-    public class ReportViewer
+    public class ReportViewer : IDisposable
     {
         public LocalReport LocalReport { get; } = new LocalReport();
         public ProcessingMode ProcessingMode { get; set; }
+
+        /// <summary>Lets go of the data sources that the report holds.</summary>
+        public void Dispose()
+        {
+            LocalReport.DataSources.Clear();
+        }
     }
 
     public class ReportParameter
@@ -73,9 +79,15 @@ namespace Microsoft.Reporting.WebForms
                 .Select(p => new ReportParameterInfo { Name = (string)p.Attribute("Name") });
         }
 
+        /// <summary>Sets all the given parameters, or none of them when one is null.</summary>
         public void SetParameters(IEnumerable<ReportParameter> values)
         {
-            foreach (ReportParameter parameter in values)
+            List<ReportParameter> given = values.ToList();
+            if (given.Contains(null))
+            {
+                throw new ArgumentNullException(nameof(values));
+            }
+            foreach (ReportParameter parameter in given)
             {
                 parameters[parameter.Name] = parameter.Value;
             }

@@ -99,6 +99,11 @@ namespace PDF.Tests
             {
                 Assert.Contains("LogoEmpresa: " + (i + 1) + "\n", Work.PdfText(path.Replace(".pdf", suffixes[i] + ".pdf")));
             }
+
+            string otro = ruc + "-01-F001-00000002";
+            Directory.CreateDirectory("sample/PDF/" + ruc + "/" + otro + "_Emisor.pdf");
+            Work.Origin(otro, Work.Receipt(otro));
+            Assert.NotEqual("sample/PDF/" + ruc + @"\" + otro + ".pdf", new ConvertirPdf().ProcesarPdf(otro, "Fact_A4"));
         }
 
         [Fact]
@@ -133,9 +138,11 @@ namespace PDF.Tests
             Assert.Contains("Extra1: uno\ndos\nExtra6: 1,500.50\n", text);
 
             string sinDetraccion = ruc + "-01-F001-00000002";
-            Work.Origin(sinDetraccion, Work.Receipt(sinDetraccion, "<TCambio>1</TCambio>"));
+            Work.Origin(sinDetraccion, Work.Receipt(sinDetraccion, "<TCambio>1</TCambio>")
+                .Replace("SOLES</ExDato>", "SOLES</ExDato></EXTRA><EXTRA><ExID>5</ExID><ExDato>sin parámetro</ExDato>"));
             text = Work.PdfText(new ConvertirPdf().ProcesarPdf(sinDetraccion, "Reglas_A4"));
             Assert.Contains("Detraccion1\nfalse\nDetraccion2\ntrue\nSinTipoCambio\ntrue\n", text);
+            Assert.Contains("Extra1: MIL CUATROCIENTOS DIECISEIS CON 00/100 SOLES", text);
         }
 
         [Fact]
@@ -156,6 +163,7 @@ namespace PDF.Tests
             Assert.Equal(new[] { "=IIF(Parameters!NroOrdCompra.Value = \": \", true, false)", "false", "" }, Reemplazar("=Parameters!NroOrdCompra.Value.Visible", "OC-7"));
             Assert.Equal(new[] { "=IIF(Parameters!NroOrdCompra.Value = \"\", true, false)", "true", "" }, Reemplazar("=IIF(Parameters!NroOrdCompra.Value = \"x\")", ""));
             Assert.Equal(new[] { "", "false", "<V>false</V>" }, Reemplazar("=IIF(Parameters!TotalOtrosCargos.Value <&gt> 0, false, true)", "5", "<V>=IIF(Parameters!TotalOtrosCargos.Value &gt; 0, false, true)</V>"));
+            Assert.Equal(new[] { "", "true", "<V>true</V>" }, Reemplazar("=IIF(Parameters!TotalOtrosCargos.Value <&gt> 0, false, true)", null, "<V>=IIF(Parameters!TotalOtrosCargos.Value &gt; 0, false, true)</V>"));
             Assert.Equal("(*)", Reemplazar("=IIF(Parameters!TotalOtrosCargos.Value > 0, \"(*)\", \"\")", "5")[1]);
             Assert.Equal("", Reemplazar("=IIF(Parameters!TotalOtrosCargos.Value > 0, \"(*)\", \"\")", "0")[1]);
             Assert.Equal("Nota de Crédito", Reemplazar("=Parameters!TipoDocAfectado.Value", "07")[1]);

@@ -31,5 +31,32 @@ namespace PDF.Tests
             Assert.Equal("1|Error generación PDF", new MainPDF().Main(numcpe, "Fact_A4"));
             Assert.False(File.Exists("sample/PDF/" + Work.Ruc + "/TEMP/" + numcpe + ".pdf"));
         }
+
+        [Fact]
+        public void FailedTransformOrConverterIsAnError()
+        {
+            const string ruc = "20100000006";
+            File.WriteAllText(Work.Company(ruc) + "DOCUMENTO_CE/FORMATOXSLT/Plantilla.xsl", Work.Refusing);
+            string numcpe = ruc + "-01-F001-00000001";
+            Work.Origin(numcpe, Work.Receipt(numcpe));
+            Assert.Equal("1|Error generación PDF", new MainPDF().Main(numcpe));
+            Assert.DoesNotContain(numcpe + ".html", Work.OpenFiles());
+
+            const string withoutPdfFolder = "20100000007";
+            Work.Company(withoutPdfFolder);
+            Directory.Delete("sample/PDF/" + withoutPdfFolder, true);
+            numcpe = withoutPdfFolder + "-01-F001-00000001";
+            Work.Origin(numcpe, Work.Receipt(numcpe));
+            Work.Converter(true);
+            try
+            {
+                Assert.Equal("1|Error generación PDF", new MainPDF().Main(numcpe));
+            }
+            finally
+            {
+                Work.Converter(false);
+            }
+            Assert.Contains("|GenerarPdfXSLT Error: ", Work.Log(numcpe));
+        }
     }
 }

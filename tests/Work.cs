@@ -6,6 +6,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,6 +16,10 @@ namespace PDF.Tests
     public static class Work
     {
         public const string Ruc = "20123456789";
+
+        /// <summary>An XSLT that starts the HTML and then ends the transform with an error.</summary>
+        public const string Refusing = "<xsl:stylesheet version=\"1.0\" xmlns:xsl=\"http://www.w3.org/1999/XSL/Transform\"><xsl:template match=\"/\">"
+            + "<html><xsl:message terminate=\"yes\">Comprobante sin datos</xsl:message></html></xsl:template></xsl:stylesheet>";
         public static readonly string Sample;
 
         static Work()
@@ -96,6 +101,24 @@ namespace PDF.Tests
             string path = Path.GetTempFileName();
             File.WriteAllBytes(path, pdf);
             return PdfText(path);
+        }
+
+        /// <summary>Points the settings at Debian's wkhtmltopdf or, with strict, at a script around
+        /// it that exits with an error when no PDF was written (wkhtmltopdf itself exits with 0).</summary>
+        public static void Converter(bool strict)
+        {
+            string script = Path.GetFullPath("converter.sh");
+            File.WriteAllText(script, "#!/bin/sh\n/usr/bin/wkhtmltopdf \"$@\" && test -f \"$2\"\n");
+            Run("chmod", "+x " + script);
+            string settings = File.ReadAllText("sample/ConfigGlobal.xml");
+            File.WriteAllText("sample/ConfigGlobal.xml", Regex.Replace(settings, "<Convertidorpdf>.*</Convertidorpdf>",
+                "<Convertidorpdf>" + (strict ? script : "/usr/bin/wkhtmltopdf") + "</Convertidorpdf>"));
+        }
+
+        /// <summary>The files this process holds open, as ls -l lists /proc/PID/fd.</summary>
+        public static string OpenFiles()
+        {
+            return Run("ls", "-l /proc/" + Process.GetCurrentProcess().Id + "/fd");
         }
 
         private static string Run(string program, string arguments)

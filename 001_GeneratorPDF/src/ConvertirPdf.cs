@@ -61,8 +61,8 @@ namespace GeneratorPDF
         string fechaGlo = DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss tt");
 
         /// <summary>
-        /// Replaced with a new viewer in GeneracionPDF and set to null in the finally block of
-        /// CrearPDFandSave.
+        /// Replaced with a new viewer in GeneracionPDF, and disposed and set to null in the finally
+        /// block of CrearPDFandSave.
         /// </summary>
         public ReportViewer ReportGR = new ReportViewer();
 
@@ -131,8 +131,8 @@ namespace GeneratorPDF
 
             // For this RUC, four PDFs are made from the same data, each with its own footer image.
             // Passes 0 to 2 add the _Emisor, _Control and _Usuario suffixes, and the last pass
-            // writes the unsuffixed path with Fox_.png. result and LogError keep only the last
-            // pass's outcome, and PathPDF ends on the unsuffixed path that is returned.
+            // writes the unsuffixed path with Fox_.png. A failed pass ends the loop with its result
+            // and LogError; otherwise PathPDF ends on the unsuffixed path that is returned.
             if (ruc == "20422096605")
             {
                 // The base values are saved because each pass overwrites both fields on
@@ -165,6 +165,10 @@ namespace GeneratorPDF
                     }
 
                     LogError = GeneracionPDF(numcpe, ref result);
+                    if (!result)
+                    {
+                        break;
+                    }
                     contadorDALSALOR++;
                 }
             }
@@ -486,14 +490,14 @@ namespace GeneratorPDF
 
             Util.Instance.ReemplazarParametrosNoEnviados(ref PlantillaRdlcXml);
 
-            // Both currency expressions become ": S/" when moneda is "S/". Any other moneda,
-            // including empty when no Moneda entry was found, gives ": $".
+            // The currency expressions become ": S/" and "S/" when moneda is "S/". Any other
+            // moneda, including empty when no Moneda entry was found, gives ": $" and "$".
             var itemReemplazo = "=IIF(Parameters!Moneda.Value = \"SOLES\", \": S/\",\": $\")";
             var itemPorReemplazar = moneda == "S/" ? ": " + moneda : ": $";
             PlantillaRdlcXml = PlantillaRdlcXml.Replace(itemReemplazo, itemPorReemplazar);
 
             itemReemplazo = "=IIF(Parameters!Moneda.Value = \"SOLES\", \"S/\", \"$\")";
-            itemPorReemplazar = moneda == "S/" ? ": " + moneda : ": $";
+            itemPorReemplazar = moneda == "S/" ? moneda : "$";
             PlantillaRdlcXml = PlantillaRdlcXml.Replace(itemReemplazo, itemPorReemplazar);
 
             // Filled from EXTRA indexes 1 and 2, or emptied when those indexes are absent.
@@ -523,8 +527,8 @@ namespace GeneratorPDF
             {
                 // Slot i pairs with the i-th EXTRA element and is named "Extra" plus that
                 // element's own index. Slots past the last EXTRA get "Extra<i>" with an empty
-                // value. Names the report does not declare leave their slot null. Any exception
-                // here is caught and ignored, and rendering carries on.
+                // value. Names the report does not declare leave their slot null, and null slots
+                // are not set. Any exception here is caught and ignored, and rendering carries on.
                 ReportParameter[] userArray = new ReportParameter[paramList.Count];
                 for (int i = 0; i <= paramList.Count - 1; i++)
                 {
@@ -570,7 +574,7 @@ namespace GeneratorPDF
                     }
 
                 }
-                ReportGR.LocalReport.SetParameters(userArray);
+                ReportGR.LocalReport.SetParameters(userArray.Where(x => x != null));
             }
             catch (Exception ex)
             {
@@ -607,8 +611,8 @@ namespace GeneratorPDF
         /// Writes the rendered report to PathPDF and replaces any earlier file. It sets result to
         /// true and returns an empty string on success, or sets it to false and returns the
         /// exception message. Whatever happens, the temporary RDLC, QR and barcode files are
-        /// deleted and ReportGR becomes null. That is why each GeneracionPDF pass creates its own
-        /// viewer.
+        /// deleted, and ReportGR is disposed and becomes null. That is why each GeneracionPDF pass
+        /// creates its own viewer.
         /// </summary>
         private string CrearPDFandSave(string num_ce, ref bool result)
         {
@@ -683,6 +687,7 @@ namespace GeneratorPDF
                     File.Delete(PathEmpresa.BarCode);
                 }
 
+                ReportGR.Dispose();
                 ReportGR = null;
             }
         }

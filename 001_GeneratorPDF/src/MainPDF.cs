@@ -92,11 +92,13 @@ namespace GeneratorPDF
                 CreateDirectory(PathEmpresa.HTMLxslt);
                 // The HTML is written as indented UTF-8 into a folder that is created first if it
                 // does not exist.
-                XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", System.Text.Encoding.UTF8);
-                writer.Formatting = System.Xml.Formatting.Indented;
+                using (XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", System.Text.Encoding.UTF8))
+                {
+                    writer.Formatting = System.Xml.Formatting.Indented;
 
-                xslTransform.Transform(docXML, null, writer);
-                writer.Close();
+                    xslTransform.Transform(docXML, null, writer);
+                    writer.Close();
+                }
                 //Generamos el PDF
                 var converPDF = PathEmpresa.Convertidorpdf;
                 // Both paths are quoted so that spaces in them survive as single arguments; the
@@ -109,6 +111,12 @@ namespace GeneratorPDF
                 using (Process process = Process.Start(info))
                 {
                     process.WaitForExit();
+                    // The converter also exits with an error when only a linked resource failed to
+                    // load; the run failed only when it left no PDF.
+                    if (process.ExitCode != 0 && !File.Exists(path_pdf))
+                    {
+                        throw new Exception("El convertidor PDF terminó con código " + process.ExitCode);
+                    }
                     process.Close();
                 }
                 var info1 = new ProcessStartInfo();

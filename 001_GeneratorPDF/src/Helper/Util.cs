@@ -314,7 +314,10 @@ namespace GeneratorPDF.Helper
                         Margin = 1
                     }
                 };
-                barcodeWriter.Write(contenido).Save(path);
+                using (var imagen = barcodeWriter.Write(contenido))
+                {
+                    imagen.Save(path);
+                }
                 return true;
             }
             catch (Exception ex)
@@ -343,7 +346,10 @@ namespace GeneratorPDF.Helper
                         Margin = 1
                     }
                 };
-                barcodeWriter.Write(contenido).Save(path);
+                using (var imagen = barcodeWriter.Write(contenido))
+                {
+                    imagen.Save(path);
+                }
                 return true;
             }
             catch (Exception ex)
@@ -460,6 +466,7 @@ namespace GeneratorPDF.Helper
                 {
                     dato = Convert.ToDecimal(dato, System.Globalization.CultureInfo.CreateSpecificCulture("es-PE")) > 0 ? "false" : "true";
                 }
+                else dato = "true";
 
                 Rdlc = Rdlc.Replace("&gt;", ">");
                 arrayIndex1 = "=IIF(Parameters!TotalOtrosCargos.Value > 0, false, true)";

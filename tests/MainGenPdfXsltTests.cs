@@ -69,6 +69,33 @@ namespace PDF.Tests
         }
 
         [Fact]
+        public void FailedTransformOrConverterIsAnError()
+        {
+            const string ruc = "20100000008";
+            File.WriteAllText(Work.Company(ruc) + "DOCUMENTO_CE/FORMATOXSLT/Plantilla.xsl", Work.Refusing);
+            string numcpe = ruc + "-01-F001-00000001";
+            Work.Origin(numcpe, Work.Receipt(numcpe));
+            Assert.Equal("Error generación PDF", new MainGenPdfXslt().Main(numcpe, "Fact_A4"));
+            Assert.DoesNotContain(numcpe + ".html", Work.OpenFiles());
+
+            const string withoutPdfFolder = "20100000009";
+            Work.Company(withoutPdfFolder);
+            Directory.Delete("sample/PDF/" + withoutPdfFolder, true);
+            numcpe = withoutPdfFolder + "-01-F001-00000001";
+            Work.Origin(numcpe, Work.Receipt(numcpe));
+            Work.Converter(true);
+            try
+            {
+                Assert.Equal("Error generación PDF", new MainGenPdfXslt().Main(numcpe, "Fact_A4"));
+            }
+            finally
+            {
+                Work.Converter(false);
+            }
+            Assert.Contains("|GenerarPdfXSLT Error: ", Work.Log(numcpe));
+        }
+
+        [Fact]
         public void QrDataDependsOnTheDocumentType()
         {
             Assert.Equal(Work.Ruc + "|01|F001|00000303|216.00|1416.00|2026-12-18|6|20987654321", DataQr(Work.Ruc + "-01-F001-00000303", ""));

@@ -13,11 +13,13 @@ namespace PDF.Tests
             string numcpe = Work.Ruc + "-01-F001-00000401";
             string cadena = Work.Receipt(numcpe).Replace("<", "&lt;").Replace(">", "&gt;");
 
-            string base64 = new MainPreviewPDF().Main(cadena, numcpe, "Fact_A4");
+            var preview = new MainPreviewPDF();
+            string base64 = preview.Main(cadena, numcpe, "Fact_A4");
 
             Assert.Contains("N° F001-00000401", Work.PdfText(Convert.FromBase64String(base64)));
             Assert.Contains("|Proceso de Generacion Pdf Completado, Retornando Cadena.", Work.Log(numcpe));
             Assert.False(File.Exists(Work.Company(Work.Ruc) + "ORIGEN/TEMP/" + numcpe + "_or.xml"));
+            Assert.Equal("", preview.Main(cadena, Work.Ruc + "-01-F001/00000499", "Fact_A4"));
         }
 
         [Fact]
@@ -85,6 +87,18 @@ namespace PDF.Tests
             foreach (string footer in new[] { "Emisor", "Control", "Usuario" })
             {
                 Assert.Contains("Footer_" + footer, Work.PdfText("sample/PDF/" + ruc + "/TEMP/" + numcpe + "_" + footer + ".pdf"));
+            }
+
+            string otro = ruc + "-01-F001-00000402";
+            Directory.CreateDirectory("sample/PDF/" + ruc + "/TEMP/" + otro + "_Emisor.pdf");
+            Work.Converter(true);
+            try
+            {
+                Assert.Equal("", new MainPreviewPDF().Main(Work.Receipt(otro), otro, "Fact_A4"));
+            }
+            finally
+            {
+                Work.Converter(false);
             }
         }
     }

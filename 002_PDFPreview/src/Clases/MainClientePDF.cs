@@ -126,7 +126,7 @@ namespace PDF.Preview.Clases
 
         private void txtLog(string men)
         {
-            string[] parms = men.Split('_');
+            string[] parms = men.Split(new[] { '_' }, 2);
             CreateDirectory(PathEmpresa.LOGEmpresa);
             string FechaHora = DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss tt");
             using (StreamWriter sw = new StreamWriter(PathEmpresa.LOGEmpresa + "log_" + parms[0] + ".txt", true, System.Text.Encoding.GetEncoding("ISO-8859-1")))
@@ -195,9 +195,9 @@ namespace PDF.Preview.Clases
                 CreateDirectory(PathEmpresa.HASH);
                 System.IO.File.WriteAllText(PathEmpresa.HASH + numcpe + "_HASH.txt", codehash);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                txtLog(numcpe + "_Error ObtenerHash-MainClientePDF : " + ex.Message);
             }
         }
         private string GetHash(string numcpe)
@@ -208,17 +208,19 @@ namespace PDF.Preview.Clases
             {
                 if (File.Exists(PathEmpresa.ENVIOS + numcpe + ".xml"))
                 {
-                    XmlReader r = XmlReader.Create(PathEmpresa.ENVIOS + numcpe + ".xml");
-                    while (r.Read())
+                    using (XmlReader r = XmlReader.Create(PathEmpresa.ENVIOS + numcpe + ".xml"))
                     {
-                        if (Flag == 1)
+                        while (r.Read())
                         {
-                            return codehash = r.Value;
-                        }
-                        if (r.Name == "DigestValue")
-                        {
+                            if (Flag == 1)
+                            {
+                                return codehash = r.Value;
+                            }
+                            if (r.Name == "DigestValue")
+                            {
 
-                            Flag = 1;
+                                Flag = 1;
+                            }
                         }
                     }
                 }

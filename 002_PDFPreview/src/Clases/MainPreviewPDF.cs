@@ -27,6 +27,7 @@ namespace PDF.Preview.Clases
         private string res = "";
         public string Main(string cadena, string numcpe, string plantilla)
         {
+            res = "";
             if (!EsNumCpeValido(numcpe))
             {
                 return res;
@@ -88,7 +89,7 @@ namespace PDF.Preview.Clases
         private void txtLog(string men)
         {
             string FechaHora = DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss tt");
-            string[] parms = men.Split('_');
+            string[] parms = men.Split(new[] { '_' }, 2);
             CreateDirectory(PathEmpresa.LOGEmpresa);
             using (StreamWriter sw = new StreamWriter(PathEmpresa.LOGEmpresa + "log_" + parms[0] + ".txt", true, System.Text.Encoding.GetEncoding("ISO-8859-1")))
             {

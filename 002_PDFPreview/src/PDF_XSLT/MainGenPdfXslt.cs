@@ -173,6 +173,10 @@ namespace PDF.Preview.PDF_XSLT
                     {
                         resPDF = GenerarPdfXSLT_A4(numcpe, dataSplit[0]);
                     }
+                    if (!resPDF)
+                    {
+                        break;
+                    }
                     contadorUPS++;
                 }
                 PathEmpresa.PathPDF = carpetaPDF;
@@ -231,10 +235,12 @@ namespace PDF.Preview.PDF_XSLT
                 //CARPETA HTML
                 CreateDirectory(PathEmpresa.HTMLxslt);
 
-                XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8);
-                writer.Formatting = System.Xml.Formatting.Indented;
-                xslt.Transform(xmldoc, null, writer);
-                writer.Close();
+                using (XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8))
+                {
+                    writer.Formatting = System.Xml.Formatting.Indented;
+                    xslt.Transform(xmldoc, null, writer);
+                    writer.Close();
+                }
                 RepleaceFormat(PathEmpresa.HTMLxslt + numcpe + ".html");
 
                 //CONVERTIDOR HTML to PDF
@@ -247,6 +253,10 @@ namespace PDF.Preview.PDF_XSLT
                 using (Process p = Process.Start(start))
                 {
                     p.WaitForExit();
+                    if (p.ExitCode != 0 && !File.Exists(pdfName))
+                    {
+                        throw new Exception("El convertidor PDF terminó con código " + p.ExitCode);
+                    }
                     p.Close();
                 }
                 start = new ProcessStartInfo();
@@ -302,10 +312,12 @@ namespace PDF.Preview.PDF_XSLT
                 XslTransform xslt = new XslTransform();
                 xslt.Load(PathEmpresa.Plantillaxslt);
 
-                XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8);
-                writer.Formatting = System.Xml.Formatting.Indented;
-                xslt.Transform(xmldoc, null, writer);
-                writer.Close();
+                using (XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8))
+                {
+                    writer.Formatting = System.Xml.Formatting.Indented;
+                    xslt.Transform(xmldoc, null, writer);
+                    writer.Close();
+                }
 
                 //CONVERTIDOR HTML to PDF
 
@@ -317,6 +329,10 @@ namespace PDF.Preview.PDF_XSLT
                 using (Process p = Process.Start(start))
                 {
                     p.WaitForExit();
+                    if (p.ExitCode != 0 && !File.Exists(PathEmpresa.PathPDF + numcpe + ".pdf"))
+                    {
+                        throw new Exception("El convertidor PDF terminó con código " + p.ExitCode);
+                    }
                     p.Close();
                 }
                 start = new ProcessStartInfo();
@@ -377,10 +393,12 @@ namespace PDF.Preview.PDF_XSLT
                 XslTransform xslt = new XslTransform();
                 xslt.Load(PathEmpresa.Plantillaxslt_Ticket);
 
-                XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + "_T.html", Encoding.UTF8);
-                writer.Formatting = System.Xml.Formatting.Indented;
-                xslt.Transform(xmldoc, null, writer);
-                writer.Close();
+                using (XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + "_T.html", Encoding.UTF8))
+                {
+                    writer.Formatting = System.Xml.Formatting.Indented;
+                    xslt.Transform(xmldoc, null, writer);
+                    writer.Close();
+                }
 
                 //convertir a PDF
                 var myPdfPath = PathEmpresa.PathPDF + numcpe + "_T.pdf";
@@ -443,10 +461,12 @@ namespace PDF.Preview.PDF_XSLT
                 XslTransform xslt = new XslTransform();
                 xslt.Load(PathEmpresa.Plantillaxslt_Ticket_Res);
 
-                XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + "_T_Res.html", Encoding.UTF8);
-                writer.Formatting = System.Xml.Formatting.Indented;
-                xslt.Transform(xmldoc, null, writer);
-                writer.Close();
+                using (XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + "_T_Res.html", Encoding.UTF8))
+                {
+                    writer.Formatting = System.Xml.Formatting.Indented;
+                    xslt.Transform(xmldoc, null, writer);
+                    writer.Close();
+                }
                 //convertir a PDF
                 PdfConvert.ConvertHtmlToPdf(new PdfDocument
                 {
@@ -519,10 +539,12 @@ namespace PDF.Preview.PDF_XSLT
                 XslTransform xslt = new XslTransform();
                 xslt.Load(PathEmpresa.PlantillaxsltGuiaRe);
 
-                XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8);
-                writer.Formatting = System.Xml.Formatting.Indented;
-                xslt.Transform(xmldoc, null, writer);
-                writer.Close();
+                using (XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8))
+                {
+                    writer.Formatting = System.Xml.Formatting.Indented;
+                    xslt.Transform(xmldoc, null, writer);
+                    writer.Close();
+                }
 
                 //CONVERTIDOR HTML to PDF
 
@@ -534,6 +556,10 @@ namespace PDF.Preview.PDF_XSLT
                 using (Process p = Process.Start(start))
                 {
                     p.WaitForExit();
+                    if (p.ExitCode != 0 && !File.Exists(pdfName))
+                    {
+                        throw new Exception("El convertidor PDF terminó con código " + p.ExitCode);
+                    }
                     p.Close();
                 }
                 start = new ProcessStartInfo();
@@ -599,10 +625,12 @@ namespace PDF.Preview.PDF_XSLT
                 XslTransform xslt = new XslTransform();
                 xslt.Load(PathEmpresa.PlantillaxsltLiCompra);
 
-                XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8);
-                writer.Formatting = System.Xml.Formatting.Indented;
-                xslt.Transform(xmldoc, null, writer);
-                writer.Close();
+                using (XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8))
+                {
+                    writer.Formatting = System.Xml.Formatting.Indented;
+                    xslt.Transform(xmldoc, null, writer);
+                    writer.Close();
+                }
 
                 //CONVERTIDOR HTML to PDF
 
@@ -614,6 +642,10 @@ namespace PDF.Preview.PDF_XSLT
                 using (Process p = Process.Start(start))
                 {
                     p.WaitForExit();
+                    if (p.ExitCode != 0 && !File.Exists(pdfName))
+                    {
+                        throw new Exception("El convertidor PDF terminó con código " + p.ExitCode);
+                    }
                     p.Close();
                 }
                 start = new ProcessStartInfo();
@@ -669,10 +701,12 @@ namespace PDF.Preview.PDF_XSLT
                 XslTransform xslt = new XslTransform();
                 xslt.Load(PathEmpresa.PlantillaxsltBoletaPago);
 
-                XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8);
-                writer.Formatting = System.Xml.Formatting.Indented;
-                xslt.Transform(xmldoc, null, writer);
-                writer.Close();
+                using (XmlTextWriter writer = new XmlTextWriter(PathEmpresa.HTMLxslt + numcpe + ".html", Encoding.UTF8))
+                {
+                    writer.Formatting = System.Xml.Formatting.Indented;
+                    xslt.Transform(xmldoc, null, writer);
+                    writer.Close();
+                }
 
                 //CONVERTIDOR HTML to PDF
 
@@ -684,6 +718,10 @@ namespace PDF.Preview.PDF_XSLT
                 using (Process p = Process.Start(start))
                 {
                     p.WaitForExit();
+                    if (p.ExitCode != 0 && !File.Exists(pdfName))
+                    {
+                        throw new Exception("El convertidor PDF terminó con código " + p.ExitCode);
+                    }
                     p.Close();
                 }
                 start = new ProcessStartInfo();
@@ -808,8 +846,11 @@ namespace PDF.Preview.PDF_XSLT
                         data = node.SelectSingleNode("ExDato").InnerText;
                     }
                 }
-                System.Drawing.Bitmap image1 = new System.Drawing.Bitmap(barcode.Draw(data, 40));
-                image1.Save(PathEmpresa.QRpng + numcpe + "_BAR.png", System.Drawing.Imaging.ImageFormat.Png);
+                using (System.Drawing.Image drawn = barcode.Draw(data, 40))
+                using (System.Drawing.Bitmap image1 = new System.Drawing.Bitmap(drawn))
+                {
+                    image1.Save(PathEmpresa.QRpng + numcpe + "_BAR.png", System.Drawing.Imaging.ImageFormat.Png);
+                }
             }
             return true;
         }

@@ -83,15 +83,7 @@ namespace PDF.Tests
             Directory.Delete("sample/PDF/" + withoutPdfFolder, true);
             numcpe = withoutPdfFolder + "-01-F001-00000001";
             Work.Origin(numcpe, Work.Receipt(numcpe));
-            Work.Converter(true);
-            try
-            {
-                Assert.Equal("Error generación PDF", new MainGenPdfXslt().Main(numcpe, "Fact_A4"));
-            }
-            finally
-            {
-                Work.Converter(false);
-            }
+            Assert.Equal("Error generación PDF", Work.WithStrictConverter(() => new MainGenPdfXslt().Main(numcpe, "Fact_A4")));
             Assert.Contains("|GenerarPdfXSLT Error: ", Work.Log(numcpe));
         }
 

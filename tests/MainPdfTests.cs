@@ -47,15 +47,7 @@ namespace PDF.Tests
             Directory.Delete("sample/PDF/" + withoutPdfFolder, true);
             numcpe = withoutPdfFolder + "-01-F001-00000001";
             Work.Origin(numcpe, Work.Receipt(numcpe));
-            Work.Converter(true);
-            try
-            {
-                Assert.Equal("1|Error generación PDF", new MainPDF().Main(numcpe));
-            }
-            finally
-            {
-                Work.Converter(false);
-            }
+            Assert.Equal("1|Error generación PDF", Work.WithStrictConverter(() => new MainPDF().Main(numcpe)));
             Assert.Contains("|GenerarPdfXSLT Error: ", Work.Log(numcpe));
         }
     }

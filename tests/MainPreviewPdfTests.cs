@@ -91,15 +91,7 @@ namespace PDF.Tests
 
             string otro = ruc + "-01-F001-00000402";
             Directory.CreateDirectory("sample/PDF/" + ruc + "/TEMP/" + otro + "_Emisor.pdf");
-            Work.Converter(true);
-            try
-            {
-                Assert.Equal("", new MainPreviewPDF().Main(Work.Receipt(otro), otro, "Fact_A4"));
-            }
-            finally
-            {
-                Work.Converter(false);
-            }
+            Assert.Equal("", Work.WithStrictConverter(() => new MainPreviewPDF().Main(Work.Receipt(otro), otro, "Fact_A4")));
         }
     }
 }

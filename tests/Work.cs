@@ -103,16 +103,24 @@ namespace PDF.Tests
             return PdfText(path);
         }
 
-        /// <summary>Points the settings at Debian's wkhtmltopdf or, with strict, at a script around
-        /// it that exits with an error when no PDF was written (wkhtmltopdf itself exits with 0).</summary>
-        public static void Converter(bool strict)
+        /// <summary>Runs job with the settings pointing at a script around Debian's wkhtmltopdf that
+        /// exits with an error when no PDF was written (wkhtmltopdf itself exits with 0), then puts
+        /// the settings back.</summary>
+        public static string WithStrictConverter(Func<string> job)
         {
             string script = Path.GetFullPath("converter.sh");
             File.WriteAllText(script, "#!/bin/sh\n/usr/bin/wkhtmltopdf \"$@\" && test -f \"$2\"\n");
             Run("chmod", "+x " + script);
             string settings = File.ReadAllText("sample/ConfigGlobal.xml");
-            File.WriteAllText("sample/ConfigGlobal.xml", Regex.Replace(settings, "<Convertidorpdf>.*</Convertidorpdf>",
-                "<Convertidorpdf>" + (strict ? script : "/usr/bin/wkhtmltopdf") + "</Convertidorpdf>"));
+            File.WriteAllText("sample/ConfigGlobal.xml", Regex.Replace(settings, "<Convertidorpdf>.*</Convertidorpdf>", "<Convertidorpdf>" + script + "</Convertidorpdf>"));
+            try
+            {
+                return job();
+            }
+            finally
+            {
+                File.WriteAllText("sample/ConfigGlobal.xml", settings);
+            }
         }
 
         /// <summary>The files this process holds open, as ls -l lists /proc/PID/fd.</summary>

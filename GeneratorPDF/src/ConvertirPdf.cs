@@ -447,9 +447,8 @@ namespace GeneratorPDF
                     //Remplazamos finalmente
                     PlantillaRdlcXml = PlantillaRdlcXml.Replace(itemVar[1], valor.Trim());
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    var mensaje = ex.Message;
                 }
             }
 
@@ -576,9 +575,8 @@ namespace GeneratorPDF
                 }
                 ReportGR.LocalReport.SetParameters(userArray.Where(x => x != null));
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var mensaje = ex.Message;
             }
 
             //HACEMOS CARGA DE PARAMETROS EXTRAS
@@ -660,8 +658,6 @@ namespace GeneratorPDF
                         fs.Write(renderedBytes, 0, renderedBytes.Length);
                         fs.Close();
                     }
-
-                    renderedBytes = null;
 
                 }
                 result = true;

@@ -73,7 +73,6 @@ namespace GeneratorPDF
 
             try
             {
-                var numceparray = numcpe.Split('-');
                 string Xml = "";
                 // The PDF file is named after the full document number in the PathPDF folder.
                 path_pdf = PathEmpresa.PathPDF + numcpe + ".pdf";
@@ -100,12 +99,11 @@ namespace GeneratorPDF
                     writer.Close();
                 }
                 //Generamos el PDF
-                var converPDF = PathEmpresa.Convertidorpdf;
                 // Both paths are quoted so that spaces in them survive as single arguments; the
                 // method waits for the converter process to exit before it returns.
                 var info = new ProcessStartInfo();
                 info.UseShellExecute = false;
-                info.FileName = converPDF;
+                info.FileName = PathEmpresa.Convertidorpdf;
                 info.Arguments = "\"" + PathEmpresa.HTMLxslt + numcpe + ".html" + "\" \"" + path_pdf + "\"";
 
                 using (Process process = Process.Start(info))
@@ -119,7 +117,6 @@ namespace GeneratorPDF
                     }
                     process.Close();
                 }
-                var info1 = new ProcessStartInfo();
 
                 return true;
             }

@@ -53,9 +53,7 @@ namespace GeneratorPDF.Helper
                 case "01":
                 case "03":
                     {
-                        comprobante = new Models.Invoice();
-                        Models.Invoice Comprobante = new Models.Invoice();
-                        Comprobante = (Models.Invoice)comprobante;
+                        Models.Invoice Comprobante;
                         System.Xml.Serialization.XmlSerializer x = new System.Xml.Serialization.XmlSerializer(typeof(Models.Invoice));
                         using (TextReader reader = new StringReader(xml))
                         {
@@ -73,9 +71,7 @@ namespace GeneratorPDF.Helper
                 case "07":
                 case "08":
                     {
-                        comprobante = new NoteClass();
-                        NoteClass Comprobante = new NoteClass();
-                        Comprobante = (NoteClass)comprobante;
+                        NoteClass Comprobante;
                         System.Xml.Serialization.XmlSerializer x = new System.Xml.Serialization.XmlSerializer(typeof(Models.Note.NoteClass));
                         using (TextReader reader = new StringReader(xml))
                         {
@@ -92,9 +88,7 @@ namespace GeneratorPDF.Helper
                     }
                 case "20":
                     {
-                        comprobante = new Retention();
-                        Retention Comprobante = new Retention();
-                        Comprobante = (Retention)comprobante;
+                        Retention Comprobante;
                         System.Xml.Serialization.XmlSerializer x = new System.Xml.Serialization.XmlSerializer(typeof(Models.Ret.Retention));
                         using (TextReader reader = new StringReader(xml))
                         {
@@ -320,9 +314,8 @@ namespace GeneratorPDF.Helper
                 }
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var msg = ex.Message;
                 return false;
             }
         }
@@ -352,9 +345,8 @@ namespace GeneratorPDF.Helper
                 }
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var msg = ex.Message;
                 return false;
             }
         }
@@ -375,8 +367,7 @@ namespace GeneratorPDF.Helper
                 case "08":
                     {
                         List<Models.Detalle> detail = (List<Models.Detalle>)ObtenerDetalle(obj, tipodoc, SimboloMoneda);
-                        NoteClass objeto = new NoteClass();
-                        objeto = (NoteClass)obj;
+                        NoteClass objeto = (NoteClass)obj;
                         List<Models.Afectado> objeto1 = new List<Models.Afectado>();
                         objeto1.Add(new Models.Afectado
                         {
@@ -611,9 +602,8 @@ namespace GeneratorPDF.Helper
 
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var msg = ex.Message;
                 return false;
             }
 

@@ -44,9 +44,7 @@ namespace PDF.Preview.Clases
                 if (plantilla == "Fact_20302241598" || plantilla == "Fact_Expo_20302241598" || plantilla == "NotC_20302241598" || plantilla == "NotC_Expo_20302241598"
                     || plantilla == "Fact_20543725821" || plantilla == "Fact_Expo_20543725821" || plantilla == "NotC_20543725821" || plantilla == "NotC_Expo_20543725821")
                 {
-                    int CountedDetalles = 0;
-
-                    CountedDetalles = GetLineasDetalle(numcpe);
+                    int CountedDetalles = GetLineasDetalle(numcpe);
 
                     if (CountedDetalles == 0)
                     {
@@ -93,9 +91,7 @@ namespace PDF.Preview.Clases
                 }
             }
 
-            byte[] todecode_bytePdf = File.ReadAllBytes(res);
-            string base64 = System.Convert.ToBase64String(todecode_bytePdf);
-            res = base64;
+            res = Convert.ToBase64String(File.ReadAllBytes(res));
 
             return res;
         }
@@ -146,12 +142,11 @@ namespace PDF.Preview.Clases
                 XmlDocument config = new XmlDocument();
                 config.Load(PathEmpresa.CONFIG);
                 XmlNodeList nodes = config.SelectNodes("/mainConfig");
-                var configs = new System.Collections.Generic.List<string>();
 
                 foreach (XmlNode node in nodes)
                 {
-                    CorreoBoOl = (node.SelectSingleNode("CorreoBool").InnerText);
-                    FormatoPDF = (node.SelectSingleNode("FormatoPDF").InnerText);
+                    CorreoBoOl = node.SelectSingleNode("CorreoBool").InnerText;
+                    FormatoPDF = node.SelectSingleNode("FormatoPDF").InnerText;
                 }
             }
             catch (Exception ex)
@@ -170,7 +165,6 @@ namespace PDF.Preview.Clases
                 XmlDocument config = new XmlDocument();
                 config.Load(XMLORIGEN);
                 XmlNodeList nodes = config.SelectNodes("//ADICIONAL");
-                var configs = new System.Collections.Generic.List<string>();
 
                 foreach (XmlNode node in nodes)
                 {

@@ -57,8 +57,7 @@ namespace PDF.Preview.Clases
             {
                 txtLog(numcpe + "_Error Generado al procesar PDF");
                 txtLog(numcpe + "_Error Message : " + ex.Message);
-                var InnerException = ex.InnerException?.ToString();
-                txtLog(numcpe + "_Error Exception : " + InnerException);
+                txtLog(numcpe + "_Error Exception : " + ex.InnerException?.ToString());
             }
             finally
             {

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Xml;
 using System.Configuration;
 
@@ -67,7 +66,6 @@ namespace PDF.Preview.Helpers
             XmlDocument config = new XmlDocument();
             config.Load(globalConfigPath);
             XmlNodeList nodes = config.SelectNodes("/ConfigGlobal");
-            var configs = new List<string>();
 
             foreach (XmlNode node in nodes)
             {

@@ -11,7 +11,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Xsl;
 using Zen.Barcode;
-using System.Web.Services;
 
 namespace PDF.Preview.PDF_XSLT
 {
@@ -181,9 +180,8 @@ namespace PDF.Preview.PDF_XSLT
                 }
                 PathEmpresa.PathPDF = carpetaPDF;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var message = ex.ToString();
                 resPDF = false;
             }
             return resPDF;
@@ -245,10 +243,9 @@ namespace PDF.Preview.PDF_XSLT
 
                 //CONVERTIDOR HTML to PDF
 
-                string pdfExec = PathEmpresa.Convertidorpdf;
                 ProcessStartInfo start = new ProcessStartInfo();
                 start.UseShellExecute = false;
-                start.FileName = pdfExec;
+                start.FileName = PathEmpresa.Convertidorpdf;
                 start.Arguments = "\"" + PathEmpresa.HTMLxslt + numcpe + ".html\" \"" + pdfName + "\"";
                 using (Process p = Process.Start(start))
                 {
@@ -259,7 +256,6 @@ namespace PDF.Preview.PDF_XSLT
                     }
                     p.Close();
                 }
-                start = new ProcessStartInfo();
                 return true;
             }
             catch (Exception ex)
@@ -321,10 +317,9 @@ namespace PDF.Preview.PDF_XSLT
 
                 //CONVERTIDOR HTML to PDF
 
-                string pdfExec = PathEmpresa.Convertidorpdf;
                 ProcessStartInfo start = new ProcessStartInfo();
                 start.UseShellExecute = false;
-                start.FileName = pdfExec;
+                start.FileName = PathEmpresa.Convertidorpdf;
                 start.Arguments = "\"" + PathEmpresa.HTMLxslt + numcpe + ".html\" \"" + PathEmpresa.PathPDF + numcpe + ".pdf\"";
                 using (Process p = Process.Start(start))
                 {
@@ -335,7 +330,6 @@ namespace PDF.Preview.PDF_XSLT
                     }
                     p.Close();
                 }
-                start = new ProcessStartInfo();
                 return true;
             }
             catch (Exception ex)
@@ -548,10 +542,9 @@ namespace PDF.Preview.PDF_XSLT
 
                 //CONVERTIDOR HTML to PDF
 
-                string pdfExec = PathEmpresa.Convertidorpdf;
                 ProcessStartInfo start = new ProcessStartInfo();
                 start.UseShellExecute = false;
-                start.FileName = pdfExec;
+                start.FileName = PathEmpresa.Convertidorpdf;
                 start.Arguments = "\"" + PathEmpresa.HTMLxslt + numcpe + ".html\" \"" + pdfName + "\"";
                 using (Process p = Process.Start(start))
                 {
@@ -562,7 +555,6 @@ namespace PDF.Preview.PDF_XSLT
                     }
                     p.Close();
                 }
-                start = new ProcessStartInfo();
                 return true;
             }
             catch (Exception ex)
@@ -634,10 +626,9 @@ namespace PDF.Preview.PDF_XSLT
 
                 //CONVERTIDOR HTML to PDF
 
-                string pdfExec = PathEmpresa.Convertidorpdf;
                 ProcessStartInfo start = new ProcessStartInfo();
                 start.UseShellExecute = false;
-                start.FileName = pdfExec;
+                start.FileName = PathEmpresa.Convertidorpdf;
                 start.Arguments = "\"" + PathEmpresa.HTMLxslt + numcpe + ".html\" \"" + pdfName + "\"";
                 using (Process p = Process.Start(start))
                 {
@@ -648,7 +639,6 @@ namespace PDF.Preview.PDF_XSLT
                     }
                     p.Close();
                 }
-                start = new ProcessStartInfo();
                 return true;
             }
             catch (Exception ex)
@@ -710,10 +700,9 @@ namespace PDF.Preview.PDF_XSLT
 
                 //CONVERTIDOR HTML to PDF
 
-                string pdfExec = PathEmpresa.Convertidorpdf;
                 ProcessStartInfo start = new ProcessStartInfo();
                 start.UseShellExecute = false;
-                start.FileName = pdfExec;
+                start.FileName = PathEmpresa.Convertidorpdf;
                 start.Arguments = "\"" + PathEmpresa.HTMLxslt + numcpe + ".html\" \"" + pdfName + "\"";
                 using (Process p = Process.Start(start))
                 {
@@ -724,7 +713,6 @@ namespace PDF.Preview.PDF_XSLT
                     }
                     p.Close();
                 }
-                start = new ProcessStartInfo();
                 return true;
             }
             catch (Exception ex)
@@ -839,8 +827,7 @@ namespace PDF.Preview.PDF_XSLT
                 XmlNodeList nodelist = xmldoc.SelectNodes("//EXTRAS/EXTRA");
                 foreach (XmlNode node in nodelist)
                 {
-                    string id = "";
-                    id = node.SelectSingleNode("ExID").InnerText;
+                    string id = node.SelectSingleNode("ExID").InnerText;
                     if (id == "14")
                     {
                         data = node.SelectSingleNode("ExDato").InnerText;
@@ -885,8 +872,7 @@ namespace PDF.Preview.PDF_XSLT
 
         private void CreateDirectory(string ruta)
         {
-            bool existe = Directory.Exists(ruta);
-            if (!existe)
+            if (!Directory.Exists(ruta))
             {
                 Directory.CreateDirectory(ruta);
             }

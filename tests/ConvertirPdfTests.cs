@@ -146,7 +146,7 @@ namespace PDF.Tests
         }
 
         [Fact]
-        public void ReemplanzarParametrosTurnsDetraccionExpressionsIntoVisibility()
+        public void ReemplazarParametrosTurnsDetraccionExpressionsIntoVisibility()
         {
             Assert.Equal(new[] { "=IIF(Parameters!MontoDetraccion.Value > 0, false, true)", "false", "a > b" }, Reemplazar("=IIF(Parameters!MontoDetraccion.Value > 0, false, true)", "12.50", "a &gt; b"));
             Assert.Equal("true", Reemplazar("=IIF(Parameters!MontoDetraccion.Value > 0, false, true)", "0")[1]);
@@ -158,7 +158,7 @@ namespace PDF.Tests
         }
 
         [Fact]
-        public void ReemplanzarParametrosRewritesOrderCargosAndAffectedDocument()
+        public void ReemplazarParametrosRewritesOrderCargosAndAffectedDocument()
         {
             Assert.Equal(new[] { "=IIF(Parameters!NroOrdCompra.Value = \": \", true, false)", "false", "" }, Reemplazar("=Parameters!NroOrdCompra.Value.Visible", "OC-7"));
             Assert.Equal(new[] { "=IIF(Parameters!NroOrdCompra.Value = \"\", true, false)", "true", "" }, Reemplazar("=IIF(Parameters!NroOrdCompra.Value = \"x\")", ""));
@@ -190,7 +190,7 @@ namespace PDF.Tests
 
         private static string[] Reemplazar(string placeholder, string dato, string rdlc = "")
         {
-            Util.Instance.ReemplanzarParametros(ref placeholder, ref dato, ref rdlc);
+            Util.Instance.ReemplazarParametros(ref placeholder, ref dato, ref rdlc);
             return new[] { placeholder, dato, rdlc };
         }
     }

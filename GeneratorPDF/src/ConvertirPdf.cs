@@ -246,32 +246,32 @@ namespace GeneratorPDF
             DiccionarioText = DiccionarioText.Replace("\r\n", ";");
             //Del XML de entrada obtenemos las etiquetas EXTRAS
             //los cuales se usaran para reemplazar los lugares dentro del RDLC
-            XmlNodeList ExtraO = xmlDocument.GetElementsByTagName("EXTRA");
-            string CampoExtra7 = string.Empty;
+            XmlNodeList Extras = xmlDocument.GetElementsByTagName("EXTRA");
+            string TextoBarcode = string.Empty;
             string SoloTexto = string.Empty;
             string ImpGlobSoles = string.Empty;
 
             // Each EXTRA holds an index as its first child and a value as its second. Index "9"
             // feeds the barcode, "1" feeds TextoNeto and "2" feeds ImpGlobSoles. When an index
             // repeats, the last one wins.
-            for (int i = 0; i <= ExtraO.Count - 1; i++)
+            for (int i = 0; i <= Extras.Count - 1; i++)
             {
-                if (ExtraO[i].ChildNodes[0].InnerText == "9")
-                    CampoExtra7 = ExtraO[i].ChildNodes[1].InnerText;
+                if (Extras[i].ChildNodes[0].InnerText == "9")
+                    TextoBarcode = Extras[i].ChildNodes[1].InnerText;
 
-                if (ExtraO[i].ChildNodes[0].InnerText == "1")
-                    SoloTexto = ExtraO[i].ChildNodes[1].InnerText;
-                if (ExtraO[i].ChildNodes[0].InnerText == "2")
-                    ImpGlobSoles = ExtraO[i].ChildNodes[1].InnerText;
+                if (Extras[i].ChildNodes[0].InnerText == "1")
+                    SoloTexto = Extras[i].ChildNodes[1].InnerText;
+                if (Extras[i].ChildNodes[0].InnerText == "2")
+                    ImpGlobSoles = Extras[i].ChildNodes[1].InnerText;
             }
 
             // The barcode text is never empty: "000" is used when there is no index 9, and longer
             // values are cut to their first 15 characters.
-            if (CampoExtra7 == "")
-                CampoExtra7 = "000";
+            if (TextoBarcode == "")
+                TextoBarcode = "000";
 
-            if (CampoExtra7.Length > 15)
-                CampoExtra7 = CampoExtra7.Substring(0, 15);
+            if (TextoBarcode.Length > 15)
+                TextoBarcode = TextoBarcode.Substring(0, 15);
 
             //Ahora empezamos a reemplazar
             string moneda = string.Empty;
@@ -335,7 +335,7 @@ namespace GeneratorPDF
 
                     // Placeholder, value and template all pass by ref, so the checks below see
                     // itemVar[1] and valor as this call leaves them.
-                    Util.Instance.ReemplanzarParametros(ref itemVar[1], ref valor, ref PlantillaRdlcXml);
+                    Util.Instance.ReemplazarParametros(ref itemVar[1], ref valor, ref PlantillaRdlcXml);
 
                     //CONDICIONES ESPECIALES
                     if (itemVar[1].Contains("=Parameters!ValueTpoDocCli.Value") && valor != null && valor.Length > 0)
@@ -358,15 +358,15 @@ namespace GeneratorPDF
                     }
 
                     //Además añadimos la condición para el TipoCambio
-                    decimal TcambioDouble = 0;
+                    decimal tipoCambio = 0;
                     // A numeric rate above 1 gives "false" and a rate of 1 or less gives "true",
                     // for example "3.75" gives "false" and "0" gives "true". A value that is not a
                     // number stays as it is and keeps its own placeholder.
                     if (itemVar[1].Contains(@"=Parameters!TipoCambio.Value"))
                     {
-                        if (valor != null && decimal.TryParse(valor, out TcambioDouble))
+                        if (valor != null && decimal.TryParse(valor, out tipoCambio))
                         {
-                            valor = TcambioDouble > 1 ? "false" : "true";
+                            valor = tipoCambio > 1 ? "false" : "true";
                             itemVar[1] = @"=IIF(Parameters!FechaTipoCambio.Value = ""-"", true, false)"; //Actualizamos variable
                         }
                     }
@@ -455,12 +455,12 @@ namespace GeneratorPDF
 
 
 
-            var xml_journal = xmlDocument.GetElementsByTagName("DetValBBSS");
+            var detValBBSS = xmlDocument.GetElementsByTagName("DetValBBSS");
 
 
             // With no DetValBBSS content, the Detraccion "1" expression becomes "false" and the
             // "2" expression becomes "true"; when the content exists, the two are reversed.
-            if ((xml_journal[0] == null || xml_journal[0].InnerXml == ""))
+            if ((detValBBSS[0] == null || detValBBSS[0].InnerXml == ""))
             {
                 //DETRACCIONES
                 if (PlantillaRdlcXml.Contains("=IIF(Parameters!Detraccion.Value=\"1\", true, false)"))
@@ -533,15 +533,15 @@ namespace GeneratorPDF
                 {
                     string extraIndex = "";
                     string extraValue = "";
-                    if (i >= ExtraO.Count)
+                    if (i >= Extras.Count)
                     {
                         extraIndex = String.Format("Extra{0}", i);
                         extraValue = "";
                     }
                     else
                     {
-                        extraIndex = "Extra" + ExtraO[i].ChildNodes[0].InnerText;
-                        extraValue = ExtraO[i].ChildNodes[1].InnerText;
+                        extraIndex = "Extra" + Extras[i].ChildNodes[0].InnerText;
+                        extraValue = Extras[i].ChildNodes[1].InnerText;
                         // For these indexes, a value with a '.' becomes a two-decimal number, so
                         // "1500.5" becomes "1,500.50" under en-US. A value that fails to parse
                         // stays raw.
@@ -583,15 +583,15 @@ namespace GeneratorPDF
 
             //CARGA Y ASOCIA LAS IMAGENES
 
-            List<GeneratorPDF.Models.Imagenes> images_DataV = new List<GeneratorPDF.Models.Imagenes>();
+            List<GeneratorPDF.Models.Imagenes> imagenes = new List<GeneratorPDF.Models.Imagenes>();
 
             // Both images are written to the paths on PathEmpresa and read back as bytes. A file
             // that does not exist leaves its byte field null. LogoEmpresa carries the footer image
             // that the four-footer loop chose.
             Util.Instance.CrearQR(PathEmpresa.QR, tpoDocCliCorto);
-            Util.Instance.CrearBarcode(PathEmpresa.BarCode, CampoExtra7);
+            Util.Instance.CrearBarcode(PathEmpresa.BarCode, TextoBarcode);
 
-            images_DataV.Add(new GeneratorPDF.Models.Imagenes()
+            imagenes.Add(new GeneratorPDF.Models.Imagenes()
             {
                 LogoEmpresa = (File.Exists(PathEmpresa.footer_DALSALOR) ? File.ReadAllBytes(PathEmpresa.footer_DALSALOR) : null),
                 BarCode = (File.Exists(PathEmpresa.BarCode) ? File.ReadAllBytes(PathEmpresa.BarCode) : null),
@@ -600,7 +600,7 @@ namespace GeneratorPDF
 
             // The dataset is bound and refreshed before rendering, so the report reads the final
             // parameters and images.
-            Util.Instance.PasarDataSet(TipoCE, ref ReportGR, itemCli, images_DataV, moneda);
+            Util.Instance.PasarDataSet(TipoCE, ref ReportGR, itemCli, imagenes, moneda);
             ReportGR.LocalReport.Refresh();
             return CrearPDFandSave(numcpe, ref result);
         }

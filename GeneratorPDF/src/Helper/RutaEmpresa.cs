@@ -18,11 +18,11 @@ namespace GeneratorPDF.Helper
 
         public RutaEmpresa(string ruc, string numcpe, string plantilla)
         {
-            string Conficom = ConfigurationManager.AppSettings["ConfigGlobal"];
+            string globalConfigPath = ConfigurationManager.AppSettings["ConfigGlobal"];
             string uRaiz = ConfigurationManager.AppSettings[ruc];
 
             XmlDocument doc = new XmlDocument();
-            doc.Load(Conficom);
+            doc.Load(globalConfigPath);
 
             XmlNodeList rutaNodos = doc.SelectNodes("/ConfigGlobal");
             foreach (XmlNode nodo in rutaNodos)

@@ -64,7 +64,7 @@ namespace GeneratorPDF.Helper
                         content += Comprobante.TOTAL.TotSumIGV + "|" + Comprobante.TOTAL.TotImporTotal + "|";
                         content += Comprobante.CABECERAPRINCIPAL.FEmision + "|" + Comprobante.CABECERARECEPTOR.RecTpoDoc + "|" + Comprobante.CABECERARECEPTOR.RecNumDocu;
 
-                        GetLabelAndContent(Comprobante.CABECERARECEPTOR.RecTpoDoc, ref label);
+                        GetLabel(Comprobante.CABECERARECEPTOR.RecTpoDoc, ref label);
 
                         return Comprobante;
                     }
@@ -82,7 +82,7 @@ namespace GeneratorPDF.Helper
                         content += Comprobante.TOTAL.TotSumIGV + "|" + Comprobante.TOTAL.TotImporTotal + "|";
                         content += Comprobante.CABECERAPRINCIPAL.FEmision + "|" + Comprobante.CABECERARECEPTOR.RecTpoDoc + "|" + Comprobante.CABECERARECEPTOR.RecNumDocu;
 
-                        GetLabelAndContent(Comprobante.CABECERARECEPTOR.RecTpoDoc, ref label);
+                        GetLabel(Comprobante.CABECERARECEPTOR.RecTpoDoc, ref label);
 
                         return Comprobante;
                     }
@@ -99,7 +99,7 @@ namespace GeneratorPDF.Helper
                         content += Comprobante.DATOCE.ImpTotCE + "|" + Comprobante.DATOCE.ImpTot + "|";
                         content += Comprobante.CABECERAPRINCIPAL.FEmision + "|" + Comprobante.CABECERARECEPTOR.RecTpoDoc + "|" + Comprobante.CABECERARECEPTOR.RecNumDocu;
 
-                        GetLabelAndContent(Comprobante.CABECERARECEPTOR.RecTpoDoc, ref label);
+                        GetLabel(Comprobante.CABECERARECEPTOR.RecTpoDoc, ref label);
 
                         return Comprobante;
                     }
@@ -109,7 +109,7 @@ namespace GeneratorPDF.Helper
 
         }
 
-        private void GetLabelAndContent( string tipo, ref string label)
+        private void GetLabel( string tipo, ref string label)
         {
             switch (tipo)
                 {
@@ -368,15 +368,15 @@ namespace GeneratorPDF.Helper
                     {
                         List<Models.Detalle> detail = (List<Models.Detalle>)ObtenerDetalle(obj, tipodoc, SimboloMoneda);
                         NoteClass objeto = (NoteClass)obj;
-                        List<Models.Afectado> objeto1 = new List<Models.Afectado>();
-                        objeto1.Add(new Models.Afectado
+                        List<Models.Afectado> afectados = new List<Models.Afectado>();
+                        afectados.Add(new Models.Afectado
                         {
                             CodigoTipoDocumento = objeto.DOCUMENTOAFECTADO.DocTpoDoc,
                             ID = objeto.DOCUMENTOAFECTADO.DocID
                         });
 
                         ReportGR.LocalReport.DataSources.Add(new ReportDataSource("DS_FacturaDet", detail));
-                        ReportGR.LocalReport.DataSources.Add(new ReportDataSource("DS_ListaDocAfectado", objeto1));
+                        ReportGR.LocalReport.DataSources.Add(new ReportDataSource("DS_ListaDocAfectado", afectados));
                     }
                     break;
 
@@ -393,21 +393,21 @@ namespace GeneratorPDF.Helper
 
           
         }
-        public void ReemplanzarParametros(ref string arrayIndex1, ref string dato, ref string Rdlc)
+        public void ReemplazarParametros(ref string placeholder, ref string dato, ref string Rdlc)
         {
 
-            if (arrayIndex1.Contains("=IIF(Parameters!MontoDetraccion.Value > 0"))
+            if (placeholder.Contains("=IIF(Parameters!MontoDetraccion.Value > 0"))
             {
                 if (dato != null && dato.Length > 0)
                 {
                     dato = Convert.ToDecimal(dato, System.Globalization.CultureInfo.CreateSpecificCulture("es-PE")) > 0 ? "false" : "true";
                 }
-                arrayIndex1 = "=IIF(Parameters!MontoDetraccion.Value > 0, false, true)";
+                placeholder = "=IIF(Parameters!MontoDetraccion.Value > 0, false, true)";
                 Rdlc = Rdlc.Replace("&gt;", ">");
 
                 return;
             }
-            if (arrayIndex1.Contains("=IIF(Parameters!Detraccion.Value = "))
+            if (placeholder.Contains("=IIF(Parameters!Detraccion.Value = "))
             {
                 if (dato != null && dato.Length > 0)
                 {
@@ -415,43 +415,43 @@ namespace GeneratorPDF.Helper
                 }
                 else dato = "true";
 
-                arrayIndex1 = "=IIF(Parameters!Detraccion.Value = \"1\", true, false)";
+                placeholder = "=IIF(Parameters!Detraccion.Value = \"1\", true, false)";
 
                 return;
             }
-            if (arrayIndex1.Contains("=IIF(Parameters!CtaDetraccion.Value = "))
+            if (placeholder.Contains("=IIF(Parameters!CtaDetraccion.Value = "))
             {
                 if (dato == null || dato == "")
                 {
                     dato = "Esta operación no se encuentra afecta al SPOT";
                 }
                 else dato = "Operación Sujeta al SPOT\nBanco de la Nación Cta. Cte. N° " + dato;
-                arrayIndex1 = "=IIF(Parameters!CtaDetraccion.Value = \"000\", \"Esta operación no se encuentra afecta al SPOT\", Parameters!CtaDetraccion.Value)";
+                placeholder = "=IIF(Parameters!CtaDetraccion.Value = \"000\", \"Esta operación no se encuentra afecta al SPOT\", Parameters!CtaDetraccion.Value)";
                 return;
             }
-            if (arrayIndex1.Contains("=Parameters!NroOrdCompra.Value.Visible"))
+            if (placeholder.Contains("=Parameters!NroOrdCompra.Value.Visible"))
             {
                 if (dato == null || dato.Length == 0)
                 {
                     dato = "true";
                 }
                 else dato = "false";
-                arrayIndex1 = "=IIF(Parameters!NroOrdCompra.Value = \": \", true, false)";
+                placeholder = "=IIF(Parameters!NroOrdCompra.Value = \": \", true, false)";
 
                 return;
             }
-            if (arrayIndex1.Contains("=IIF(Parameters!NroOrdCompra.Value = "))
+            if (placeholder.Contains("=IIF(Parameters!NroOrdCompra.Value = "))
             {
                 if (dato == null || dato.Length == 0)
                 {
                     dato = "true";
                 }
                 else dato = "false";
-                arrayIndex1 = "=IIF(Parameters!NroOrdCompra.Value = \"\", true, false)";
+                placeholder = "=IIF(Parameters!NroOrdCompra.Value = \"\", true, false)";
 
                 return;
             }
-            if (arrayIndex1.Contains("=IIF(Parameters!TotalOtrosCargos.Value <&gt> 0"))
+            if (placeholder.Contains("=IIF(Parameters!TotalOtrosCargos.Value <&gt> 0"))
             {
                 if (dato != null && dato.Length > 0)
                 {
@@ -460,12 +460,12 @@ namespace GeneratorPDF.Helper
                 else dato = "true";
 
                 Rdlc = Rdlc.Replace("&gt;", ">");
-                arrayIndex1 = "=IIF(Parameters!TotalOtrosCargos.Value > 0, false, true)";
-                Rdlc = Rdlc.Replace(arrayIndex1, dato.Trim());
-                arrayIndex1 = "";
+                placeholder = "=IIF(Parameters!TotalOtrosCargos.Value > 0, false, true)";
+                Rdlc = Rdlc.Replace(placeholder, dato.Trim());
+                placeholder = "";
                 return;
             }
-            if (arrayIndex1.Contains("=IIF(Parameters!TotalOtrosCargos.Value > 0"))
+            if (placeholder.Contains("=IIF(Parameters!TotalOtrosCargos.Value > 0"))
             {
                 if (dato != null && dato.Length > 0)
                 {
@@ -473,11 +473,11 @@ namespace GeneratorPDF.Helper
                 }
 
                 Rdlc = Rdlc.Replace("&gt;", ">");
-                arrayIndex1 = "=IIF(Parameters!TotalOtrosCargos.Value > 0, \"(*)\", \"\")";
+                placeholder = "=IIF(Parameters!TotalOtrosCargos.Value > 0, \"(*)\", \"\")";
                 return;
             }
 
-            if (arrayIndex1.Contains("=Parameters!TipoDocAfectado.Value"))
+            if (placeholder.Contains("=Parameters!TipoDocAfectado.Value"))
             {
 
                 if (dato != null && dato.Length > 0)

@@ -61,9 +61,9 @@ namespace PDF.Preview.Clases
             {
                 if (plantilla.StartsWith("Ret_"))
                 {
-                    ConvertirPdf PdfGenRetXstl = new ConvertirPdf();
-                    res = PdfGenRetXstl.ProcesarPdf(numcpe, plantilla);
-                    PdfGenRetXstl = null;
+                    ConvertirPdf PdfGenRet = new ConvertirPdf();
+                    res = PdfGenRet.ProcesarPdf(numcpe, plantilla);
+                    PdfGenRet = null;
                 }
                 else
                 {
@@ -118,7 +118,7 @@ namespace PDF.Preview.Clases
 
         private string res = "";
         private string FormatoPDF = "";
-        private string CorreoBoOl = "";
+        private string CorreoBool = "";
 
         private void txtLog(string men)
         {
@@ -135,7 +135,7 @@ namespace PDF.Preview.Clases
 
         private void leeKeyConfig(string numcpe)
         {
-            CorreoBoOl = "";
+            CorreoBool = "";
             FormatoPDF = "";
             try
             {
@@ -145,7 +145,7 @@ namespace PDF.Preview.Clases
 
                 foreach (XmlNode node in nodes)
                 {
-                    CorreoBoOl = node.SelectSingleNode("CorreoBool").InnerText;
+                    CorreoBool = node.SelectSingleNode("CorreoBool").InnerText;
                     FormatoPDF = node.SelectSingleNode("FormatoPDF").InnerText;
                 }
             }

@@ -209,9 +209,9 @@ namespace PDF.Preview.PDF_XSLT
                 string data = ObtenerDataQR(numcpe);
                 QrEncoder qrEncoder = new QrEncoder(ErrorCorrectionLevel.H);
                 QrCode qrCode = qrEncoder.Encode(data);
-                GraphicsRenderer qx = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
+                GraphicsRenderer renderer = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
                 using (var stream = new FileStream(PathEmpresa.QRpng + numcpe + ".png", FileMode.Create))
-                    qx.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
+                    renderer.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
                 //XSLT
                 string xmlData = "";
                 using (StreamReader sr = new StreamReader(PathEmpresa.ORIGEN + numcpe + "_or.xml"))
@@ -239,7 +239,7 @@ namespace PDF.Preview.PDF_XSLT
                     xslt.Transform(xmldoc, null, writer);
                     writer.Close();
                 }
-                RepleaceFormat(PathEmpresa.HTMLxslt + numcpe + ".html");
+                ReplaceFormat(PathEmpresa.HTMLxslt + numcpe + ".html");
 
                 //CONVERTIDOR HTML to PDF
 
@@ -291,9 +291,9 @@ namespace PDF.Preview.PDF_XSLT
                 string data = ObtenerDataQR(numcpe);
                 QrEncoder qrEncoder = new QrEncoder(ErrorCorrectionLevel.H);
                 QrCode qrCode = qrEncoder.Encode(data);
-                GraphicsRenderer qx = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
+                GraphicsRenderer renderer = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
                 using (var stream = new FileStream(PathEmpresa.QRpng + numcpe + ".png", FileMode.Create))
-                    qx.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
+                    renderer.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
                 //XSLT
                 string xmlData = "";
                 using (StreamReader sr = new StreamReader(PathEmpresa.ORIGEN + numcpe + "_or.xml"))
@@ -361,9 +361,9 @@ namespace PDF.Preview.PDF_XSLT
                 string data = ObtenerDataQR(numcpe);
                 QrEncoder qrEncoder = new QrEncoder(ErrorCorrectionLevel.H);
                 QrCode qrCode = qrEncoder.Encode(data);
-                GraphicsRenderer qx = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
+                GraphicsRenderer renderer = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
                 using (var stream = new FileStream(PathEmpresa.QRpng + numcpe + "_T.png", FileMode.Create))
-                    qx.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
+                    renderer.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
                 //XSLT
                 string xmlData = "";
                 using (StreamReader sr = new StreamReader(PathEmpresa.ORIGEN + numcpe + "_or.xml"))
@@ -371,11 +371,11 @@ namespace PDF.Preview.PDF_XSLT
                     xmlData = sr.ReadToEnd();
                     sr.Close();
                 }
-                string image = string.Empty;
+                string hash = string.Empty;
                 if (dataSplit[0] == "20604536261") {
                     try{
-                    image = File.ReadAllText(PathEmpresa.HASH + numcpe + "_HASH.txt");
-                    xmlData = xmlData.Replace("<CASFIRMA></CASFIRMA>",   "<CASFIRMA>"+image+"</CASFIRMA>");
+                    hash = File.ReadAllText(PathEmpresa.HASH + numcpe + "_HASH.txt");
+                    xmlData = xmlData.Replace("<CASFIRMA></CASFIRMA>",   "<CASFIRMA>"+hash+"</CASFIRMA>");
                     }catch(Exception)
                     {
                     }
@@ -438,9 +438,9 @@ namespace PDF.Preview.PDF_XSLT
                 string data = ObtenerDataQR(numcpe);
                 QrEncoder qrEncoder = new QrEncoder(ErrorCorrectionLevel.H);
                 QrCode qrCode = qrEncoder.Encode(data);
-                GraphicsRenderer qx = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
+                GraphicsRenderer renderer = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
                 using (var stream = new FileStream(PathEmpresa.QRpng + numcpe + "_T_Res.png", FileMode.Create))
-                    qx.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
+                    renderer.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
                 //XSLT
                 string xmlData = "";
                 using (StreamReader sr = new StreamReader(PathEmpresa.ORIGEN + numcpe + "_or.xml"))
@@ -512,9 +512,9 @@ namespace PDF.Preview.PDF_XSLT
                 string data = ObtenerDataQR(numcpe);
                 QrEncoder qrEncoder = new QrEncoder(ErrorCorrectionLevel.H);
                 QrCode qrCode = qrEncoder.Encode(data);
-                GraphicsRenderer qx = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
+                GraphicsRenderer renderer = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
                 using (var stream = new FileStream(PathEmpresa.QRpng + numcpe + ".png", FileMode.Create))
-                    qx.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
+                    renderer.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
                 //XSLT
                 string xmlData = "";
                 using (StreamReader sr = new StreamReader(PathEmpresa.ORIGEN + numcpe + "_or.xml"))
@@ -596,9 +596,9 @@ namespace PDF.Preview.PDF_XSLT
                 string data = ObtenerDataQR(numcpe);
                 QrEncoder qrEncoder = new QrEncoder(ErrorCorrectionLevel.H);
                 QrCode qrCode = qrEncoder.Encode(data);
-                GraphicsRenderer qx = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
+                GraphicsRenderer renderer = new GraphicsRenderer(new FixedModuleSize(5, QuietZoneModules.Two), Brushes.Black, Brushes.White);
                 using (var stream = new FileStream(PathEmpresa.QRpng + numcpe + ".png", FileMode.Create))
-                    qx.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
+                    renderer.WriteToStream(qrCode.Matrix, System.Drawing.Imaging.ImageFormat.Png, stream);
                 //XSLT
                 string xmlData = "";
                 using (StreamReader sr = new StreamReader(PathEmpresa.ORIGEN + numcpe + "_or.xml"))
@@ -841,7 +841,7 @@ namespace PDF.Preview.PDF_XSLT
             }
             return true;
         }
-        private void RepleaceFormat(string pathFile)
+        private void ReplaceFormat(string pathFile)
         {
             if (File.Exists(pathFile))
             {

@@ -217,7 +217,7 @@ namespace GeneratorPDF
         private void txtLog(string men)
         {
             var Men = men.Split('_');
-            using (StreamWriter writer = new StreamWriter(PathEmpresa.LOGEmpresa + @"log_" + Men[0] + ".txt", true, Encoding.GetEncoding("ISO-8859-1")))
+            using (StreamWriter writer = new StreamWriter(PathEmpresa.LOGEmpresa + @"log_" + Men[0] + ".txt", true, ISO_8859_1))
             {
                 writer.WriteLine(fechaGlo + "|" + Men[1]);
                 writer.WriteLine("------------------------------------------------------------");

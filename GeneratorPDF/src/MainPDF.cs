@@ -161,7 +161,7 @@ namespace GeneratorPDF
             var Men = men.Split('_');
        
             CreateDirectory(PathEmpresa.LOGEmpresa);
-            using (StreamWriter writer = new StreamWriter(PathEmpresa.LOGEmpresa + @"log_" + Men[0] + ".txt", true , Encoding.GetEncoding("ISO-8859-1")))
+            using (StreamWriter writer = new StreamWriter(PathEmpresa.LOGEmpresa + @"log_" + Men[0] + ".txt", true, ISO_8859_1))
             {
                 writer.WriteLine(fechaGlo + "|" + Men[1]);
                 writer.WriteLine("------------------------------------------------------------");

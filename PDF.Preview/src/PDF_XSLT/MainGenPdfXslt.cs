@@ -882,7 +882,7 @@ namespace PDF.Preview.PDF_XSLT
             string _date = DateTime.Now.ToString("dd /MM/yyyy hh:mm:ss tt");
             string[] menSplit = men.Split('_');
             CreateDirectory(PathEmpresa.LOGEmpresa);
-            using (StreamWriter _log = new StreamWriter(PathEmpresa.LOGEmpresa + "log_" + menSplit[0] + ".txt", true, Encoding.GetEncoding("ISO-8859-1")))
+            using (StreamWriter _log = new StreamWriter(PathEmpresa.LOGEmpresa + "log_" + menSplit[0] + ".txt", true, ISO_8859_1))
             {
                 _log.WriteLine(_date + "|" + menSplit[1]);
                 _log.WriteLine("------------------------------------------------------------");
